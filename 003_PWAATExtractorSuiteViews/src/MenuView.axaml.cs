@@ -1,4 +1,3 @@
-using System.Reactive;
 using ReactiveUI;
 using ReactiveUI.Avalonia;
 using PWAATExtractorSuite.ViewModels;

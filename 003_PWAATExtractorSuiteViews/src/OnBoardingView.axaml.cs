@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using System.Reactive.Disposables;
+using ReactiveUI.Primitives.Disposables;
 using Avalonia;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
@@ -20,7 +20,7 @@ public partial class OnBoardingView : ReactiveUserControl<OnBoardingViewModel>
         this.WhenActivated(Activate);
     }
 
-    private void Activate(CompositeDisposable obj)
+    private void Activate(MultipleDisposable obj)
     {
         Console.WriteLine("OnBoardingView Activated");
     }

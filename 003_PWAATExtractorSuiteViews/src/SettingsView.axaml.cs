@@ -2,7 +2,6 @@ using Avalonia.Controls;
 using PWAATExtractorSuite.ViewModels;
 using ReactiveUI;
 using ReactiveUI.Avalonia;
-using System.Reactive;
 
 namespace PWAATExtractorSuite.Views;
 

@@ -9,18 +9,10 @@ using ReactiveUI.Avalonia;
 
 namespace PWAATExtractorSuite.Views.Scenario;
 
-public class ScenarioExtractorView : ReactiveUserControl<ScenarioExtractorViewModel>
+public partial class ScenarioExtractorView : ReactiveUserControl<ScenarioExtractorViewModel>
 {
     public ScenarioExtractorView()
     {
         InitializeComponent();
-    }
-
-    /// <summary>
-    /// Passing false skips loading the XAML markup, so the declared tabs and bindings never appear.
-    /// </summary>
-    public void InitializeComponent(bool loadXaml = true)
-    {
-        if (loadXaml) AvaloniaXamlLoader.Load(this);
     }
 }

@@ -1,0 +1,7 @@
+namespace PWAATExtractorSuite.ViewModels.Binary;
+
+public enum BinaryOperationMode
+{
+    Extract,
+    Insert
+}

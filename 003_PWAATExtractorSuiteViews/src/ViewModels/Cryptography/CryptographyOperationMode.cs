@@ -1,0 +1,7 @@
+namespace PWAATExtractorSuite.ViewModels.Cryptography;
+
+public enum CryptographyOperationMode
+{
+    Decrypt,
+    Encrypt
+}

@@ -1,0 +1,9 @@
+namespace PWAATExtractorSuite.ViewModels.Scenario;
+
+public enum ScenarioOperationMode
+{
+    Extract,
+    Insert,
+    Simplify,
+    Desimplify
+}

@@ -1,0 +1,11 @@
+namespace PWAATExtractorSuite.ViewModels;
+
+/// <summary>
+/// The workspace pages that the onboarding buttons open.
+/// </summary>
+public enum ViewModelType
+{
+    BinaryExtractor,
+    ScenarioExtractor,
+    CryptographyExtractor
+}
