@@ -8,7 +8,8 @@ namespace PWAATExtractorSuite.Models;
 public class Settings
 {
     public static string FilePath => Path.Combine(
-        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "PWAATExtractorSuite", "settings.json");
+        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create),
+        "PWAATExtractorSuite", "settings.json");
 
     public bool OpenLastWorkspaceOnStartup { get; set; }
 
