@@ -100,11 +100,33 @@ public abstract class SuiteTestBase : TestFiles
 		{
 			chooser.Navigate(Path.GetDirectoryName(path)!);
 			chooser.FileName = Path.GetFileName(path);
+			if (chooser.Items.FirstOrDefault(i => i.Path == path) is { } item)
+				chooser.SelectedItems.Add(item);
 			chooser.Ok();
 		}
 		await Until(() => window.OwnedWindows.Count == 0);
 		return openedIn;
 	}
+
+	/// <summary>Selects the page's tab with this header.</summary>
+	protected static void Tab(Window window, string header)
+	{
+		window.GetVisualDescendants().OfType<TabItem>().Single(t => (string?)t.Header == header).IsSelected = true;
+		Dispatcher.UIThread.RunJobs();
+		window.UpdateLayout();
+	}
+
+	/// <summary>Types into a text box and leaves it, as a user moving on to the next control.</summary>
+	protected static void Type(Window window, TextBox box, string text)
+	{
+		box.Focus();
+		box.Text = text;
+		Visible<Button>(window).First().Focus();
+		Dispatcher.UIThread.RunJobs();
+	}
+
+	protected static IEnumerable<T> Visible<T>(Window window) where T : Visual =>
+		window.GetVisualDescendants().OfType<T>().Where(c => c.IsEffectivelyVisible);
 
 	protected static async Task Until(Func<bool> condition)
 	{
