@@ -11,6 +11,7 @@ using Avalonia.VisualTree;
 using DialogHostAvalonia;
 using PWAATExtractorSuite;
 using PWAATExtractorSuite.ViewModels;
+using PWAATExtractorSuite.ViewModels.Dialogs;
 using PWAATExtractorSuite.Views;
 using ReactiveUI.Avalonia;
 
@@ -78,20 +79,16 @@ public abstract class SuiteTestBase : TestFiles
 	}
 
 	/// <summary>
-	/// Answers the file or folder picker that the window opened: with a path, or Cancel when null.
-	/// Returns the folder the picker opened in.
+	/// Answers the file or folder picker that the window opened with a path; returns the folder the
+	/// picker opened in.
 	/// </summary>
-	protected static async Task<string> Pick(Window window, string? path)
+	protected static async Task<string> Pick(Window window, string path)
 	{
 		ManagedFileChooserViewModel? chooser = null;
 		await Until(() => (chooser = window.OwnedWindows.SelectMany(w => w.GetVisualDescendants())
 			.OfType<ManagedFileChooser>().FirstOrDefault()?.DataContext as ManagedFileChooserViewModel) is not null);
 		string openedIn = chooser!.Location;
-		if (path is null)
-		{
-			chooser.Cancel();
-		}
-		else if (chooser.SelectingFolder)
+		if (chooser.SelectingFolder)
 		{
 			chooser.Navigate(path);
 			chooser.Ok();
@@ -106,6 +103,18 @@ public abstract class SuiteTestBase : TestFiles
 		}
 		await Until(() => window.OwnedWindows.Count == 0);
 		return openedIn;
+	}
+
+	/// <summary>Opens a new page from File > New and runs its wizard with a typed root.</summary>
+	protected static async Task<WorkspacePageViewModel> RunWizard(Window window, string menuHeader, string root, string button = "OK")
+	{
+		Menu(window, menuHeader);
+		Click(window, "Initialization Wizard");
+		Assert.IsType<WizardDialogViewModel>(Dialog(window));
+		Type(window, Visible<TextBox>(window).Last(), root);
+		Click(window, button);
+		await Until(() => Dialog(window) is null);
+		return (WorkspacePageViewModel)Page(window)!;
 	}
 
 	/// <summary>Selects the page's tab with this header.</summary>

@@ -10,17 +10,6 @@ namespace PWAATTests.Suite;
 
 public class WorkspaceTests : SuiteTestBase
 {
-	private async Task<WorkspacePageViewModel> RunWizard(Window window, string menuHeader, string root, string button = "OK")
-	{
-		Menu(window, menuHeader);
-		Click(window, "Initialization Wizard");
-		Assert.IsType<WizardDialogViewModel>(Dialog(window));
-		Type(window, Visible<TextBox>(window).Last(), root);
-		Click(window, button);
-		await Until(() => Dialog(window) is null);
-		return (WorkspacePageViewModel)Page(window)!;
-	}
-
 	[AvaloniaTheory]
 	[InlineData("_Binary", "Original,Extracted,Inserted")]
 	[InlineData("_Scenario", "Original,Extracted,Simplified,Desimplified,Inserted")]
