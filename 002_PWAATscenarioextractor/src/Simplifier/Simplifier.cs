@@ -10,9 +10,9 @@ namespace PWAAT_scenario_extractor.Simplifier
     /// </summary>
     public static class Simplifier
     {
-        public static async Task SimplifyBatch(string inputDirectory, string outputDirectory, string? speakerIdPath)
+        public static Task SimplifyBatch(string inputDirectory, string outputDirectory, string? speakerIdPath)
         {
-            await Extractor.RunBatch(inputDirectory, outputDirectory, "*.txt", ".txt", (inputPath, outputPath) => SimplifyInternal(inputPath, outputPath, speakerIdPath));
+            return Extractor.RunBatch(inputDirectory, outputDirectory, "*.txt", ".txt", (inputPath, outputPath) => SimplifyInternal(inputPath, outputPath, speakerIdPath));
         }
 
         public static async Task SimplifySingle(string inputPath, string outputPath, string? speakerIdPath)

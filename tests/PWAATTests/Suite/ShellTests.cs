@@ -37,10 +37,10 @@ public class ShellTests : SuiteTestBase
 		Assert.NotSame(scenario, Assert.IsType<ScenarioExtractorViewModel>(Page(window)));
 		Menu(window, "_Cryptography");
 		Assert.IsType<CryptographyExtractorViewModel>(Page(window));
-		Main(window).Back();
+		window = Start();
 		Click(window, "Binary (.bin, .cho)");
 		Assert.IsType<BinaryExtractorViewModel>(Page(window));
-		Main(window).Back();
+		window = Start();
 		Click(window, "Decrypt/Encrypt (Any File)");
 		Assert.IsType<CryptographyExtractorViewModel>(Page(window));
 	}
