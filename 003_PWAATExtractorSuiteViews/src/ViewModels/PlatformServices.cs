@@ -1,5 +1,6 @@
 using Avalonia.Controls;
 using Avalonia.Platform.Storage;
+using Avalonia.Threading;
 using DialogHostAvalonia;
 using PWAATExtractorSuite.ViewModels.Dialogs;
 
@@ -66,10 +67,11 @@ public static class PlatformServices
     public static Task<object?> ShowDialogAsync(object dialog) => DialogHost.Show(dialog);
 
     /// <summary>
-    /// Shows the notification dialog without waiting for its OK.
+    /// Shows the notification dialog without waiting for its OK, once the current input (such as a
+    /// focus change that ran the command) is handled.
     /// </summary>
     public static void ShowNotification(string title, string message)
     {
-        _ = ShowDialogAsync(new NotificationDialogViewModel(title, message));
+        Dispatcher.UIThread.Post(() => _ = ShowDialogAsync(new NotificationDialogViewModel(title, message)));
     }
 }

@@ -1,8 +1,11 @@
 using Avalonia.Controls;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.VisualTree;
 using Newtonsoft.Json;
 using PWAAT_scenario_extractor.Simplifier;
+using PWAATExtractorSuite.ViewModels.Dialogs;
 using PWAATExtractorSuite.ViewModels.Scenario;
 
 namespace PWAATTests.Suite;
@@ -38,6 +41,51 @@ public class SpeakerTabTests : SuiteTestBase
 		grid.CommitEdit();
 	}
 
+	/// <summary>The open notification dialog as "title: message"; OK closes it.</summary>
+	private static string Report(Window window)
+	{
+		var report = Assert.IsType<NotificationDialogViewModel>(Dialog(window));
+		Click(window, "OK");
+		return $"{report.Title.Value}: {report.Message.Value}";
+	}
+
+	/// <summary>Types into the path box and leaves it with the Tab key.</summary>
+	private static void TypeAndTab(Window window, TextBox box, string text)
+	{
+		box.Focus();
+		box.Text = text;
+		window.KeyPress(Key.Tab, RawInputModifiers.None, PhysicalKey.Tab, null);
+		Avalonia.Threading.Dispatcher.UIThread.RunJobs();
+	}
+
+	[AvaloniaFact]
+	public void PathsThatNameNoSpeakerFile_AndFailedWrites_AreReportedAndTheProgramGoesOn()
+	{
+		File.WriteAllText(PathOf("speakers.json"), Speakers);
+		File.WriteAllText(PathOf("sc0.txt"), "Text(\"Hi\");");
+		var (window, tab) = Open();
+		TextBox path = Visible<TextBox>(window).First();
+		TypeAndTab(window, path, PathOf("speakers.json"));
+
+		TypeAndTab(window, path, PathOf("speakrs.json"));
+		Assert.Equal($"Speaker Definition File not loaded: {PathOf("speakrs.json")} does not exist; Add Row creates it.", Report(window));
+		Assert.Empty(tab.SpeakerDefinitions);
+
+		TypeAndTab(window, path, PathOf("sc0.txt"));
+		Assert.StartsWith($"Speaker Definition File not loaded: {PathOf("sc0.txt")} is not a speaker definition file", Report(window));
+
+		TypeAndTab(window, path, PathOf("no folder", "speakers.json"));
+		Report(window);
+		Click(window, "Add Row");
+		string written = Report(window);
+		Assert.StartsWith("Speaker Definition File not written: ", written);
+		Assert.Contains(PathOf("no folder", "speakers.json"), written);
+
+		TypeAndTab(window, path, PathOf("speakers.json"));
+		Assert.Null(Dialog(window));
+		Assert.Equal(["512=Phoenix", "3=Maya"], Names(tab));
+	}
+
 	[AvaloniaFact]
 	public void TypedPath_ListsTheSpeakersAndRefreshReloadsThem()
 	{
@@ -70,6 +118,7 @@ public class SpeakerTabTests : SuiteTestBase
 	{
 		var (window, tab) = Open();
 		Type(window, Visible<TextBox>(window).First(), PathOf("new.json"));
+		Assert.Contains("Add Row creates it", Report(window));
 
 		Click(window, "Add Row");
 		Click(window, "Add Row");

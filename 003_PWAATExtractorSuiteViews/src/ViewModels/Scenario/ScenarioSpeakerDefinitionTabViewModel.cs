@@ -53,17 +53,30 @@ public class ScenarioSpeakerDefinitionTabViewModel : ReactiveObject
     public ReactiveCommand<SpeakerDefinitionViewModel, RxVoid> DeleteRowCommand { get; }
 
     /// <summary>
-    /// Lists the speakers of the file at the path, when that file exists.
+    /// Lists the speakers of the file at the path (none for an empty path); a path that names no file,
+    /// or a file that is not speaker JSON, empties the list and is reported in the notification dialog.
     /// </summary>
     public void Load()
     {
-        if (!File.Exists(FileSelector.FilePath.Value))
+        string path = FileSelector.FilePath.Value;
+        SpeakerDefinitions.Clear();
+        if (path.Length == 0)
             return;
 
-        var data = JsonConvert.DeserializeObject<SpeakerIdData>(File.ReadAllText(FileSelector.FilePath.Value)) ?? new SpeakerIdData();
-        SpeakerDefinitions.Clear();
-        foreach (SpeakerId speaker in data.Speakers)
-            SpeakerDefinitions.Add(new SpeakerDefinitionViewModel(speaker.Id, speaker.Name));
+        try
+        {
+            if (!File.Exists(path))
+                throw new FileNotFoundException($"{path} does not exist; Add Row creates it.");
+            var data = JsonConvert.DeserializeObject<SpeakerIdData>(File.ReadAllText(path)) ?? new SpeakerIdData();
+            foreach (SpeakerId speaker in data.Speakers)
+                SpeakerDefinitions.Add(new SpeakerDefinitionViewModel(speaker.Id, speaker.Name));
+        }
+        catch (Exception exception)
+        {
+            PlatformServices.ShowNotification("Speaker Definition File not loaded", exception is JsonException
+                ? $"{path} is not a speaker definition file: {exception.Message}"
+                : exception.Message);
+        }
     }
 
     private void Save()
@@ -75,6 +88,13 @@ public class ScenarioSpeakerDefinitionTabViewModel : ReactiveObject
         {
             Speakers = SpeakerDefinitions.Select(s => new SpeakerId { Id = s.Id.Value, Name = s.Name.Value }).ToList()
         };
-        File.WriteAllText(FileSelector.FilePath.Value, JsonConvert.SerializeObject(data, Formatting.Indented));
+        try
+        {
+            File.WriteAllText(FileSelector.FilePath.Value, JsonConvert.SerializeObject(data, Formatting.Indented));
+        }
+        catch (Exception exception)
+        {
+            PlatformServices.ShowNotification("Speaker Definition File not written", exception.Message);
+        }
     }
 }
