@@ -16,8 +16,8 @@ public static class Cryptography
 	public static byte[] Decrypt(byte[] data)
 	{
 		byte[] saltBytes = Encoding.UTF8.GetBytes(Salt);
-		var key = new Rfc2898DeriveBytes(Password, saltBytes) { IterationCount = 1000 };
-		var aes = new RijndaelManaged
+		using var key = new Rfc2898DeriveBytes(Password, saltBytes) { IterationCount = 1000 };
+		using var aes = new RijndaelManaged
 		{
 			KeySize = 128,
 			BlockSize = 128
@@ -27,19 +27,18 @@ public static class Cryptography
 		// The IV must be read after the key from the same derive-bytes instance; swapping these
 		// two calls changes both values and breaks round-tripping.
 		aes.IV = key.GetBytes(aes.BlockSize / 8);
-		ICryptoTransform? decryptor = aes.CreateDecryptor();
+		using ICryptoTransform? decryptor = aes.CreateDecryptor();
 		// Throws if the input length or padding is not valid for this key, so a corrupt or
 		// unencrypted file aborts the whole run.
 		byte[] decrypted = decryptor.TransformFinalBlock(data, 0, data.Length);
-		decryptor.Dispose();
 		return decrypted;
 	}
 
 	public static byte[] Encrypt(byte[] data)
 	{
 		byte[] saltBytes = Encoding.UTF8.GetBytes(Salt);
-		var key = new Rfc2898DeriveBytes(Password, saltBytes) { IterationCount = 1000 };
-		var aes = new RijndaelManaged
+		using var key = new Rfc2898DeriveBytes(Password, saltBytes) { IterationCount = 1000 };
+		using var aes = new RijndaelManaged
 		{
 			KeySize = 128,
 			BlockSize = 128
@@ -47,9 +46,8 @@ public static class Cryptography
 
 		aes.Key = key.GetBytes(aes.KeySize / 8);
 		aes.IV = key.GetBytes(aes.BlockSize / 8);
-		ICryptoTransform? encryptor = aes.CreateEncryptor();
+		using ICryptoTransform? encryptor = aes.CreateEncryptor();
 		byte[] encrypted = encryptor.TransformFinalBlock(data, 0, data.Length);
-		encryptor.Dispose();
 		return encrypted;
 	}
 }

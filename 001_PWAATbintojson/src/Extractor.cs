@@ -24,15 +24,15 @@ public static class Extractor
 
 		string[] binFiles = Directory.GetFiles(inputDirectory, "*.bin", SearchOption.TopDirectoryOnly);
 		string[] choFiles = Directory.GetFiles(inputDirectory, "*.cho", SearchOption.TopDirectoryOnly);
-		// .cho files are appended after .bin files, so for clashing names the .cho output is the
-		// one left on disk.
+		// .cho files are appended after .bin files.
 		binFiles = binFiles.Concat(choFiles).ToArray();
 
 		foreach (string binFile in binFiles)
 		{
-			// Only the base name is kept, so a .bin and a .cho with the same name write to the
-			// same .json and the later one wins.
-			string outputPath = Path.Combine(outputDirectory, Path.GetFileNameWithoutExtension(binFile) + ".json");
+			// Only the base name is kept, except for a .cho beside a .bin of the same name: it
+			// keeps its extension (name.cho.json), so neither output overwrites the other.
+			bool clash = choFiles.Contains(binFile) && File.Exists(Path.ChangeExtension(binFile, ".bin"));
+			string outputPath = Path.Combine(outputDirectory, (clash ? Path.GetFileName(binFile) : Path.GetFileNameWithoutExtension(binFile)) + ".json");
 			await ExtractInternal(binFile, outputPath);
 		}
 	}

@@ -29,8 +29,10 @@ public static class Inserter
 		{
 			string fileName = Path.GetFileNameWithoutExtension(inputFile);
 			// The .bin here is provisional; InsertInternal replaces it with the extension of
-			// FileName stored in the JSON, so .cho sources come back as .cho.
-			string outputPath = Path.Combine(outputDirectory, fileName + ".bin");
+			// FileName stored in the JSON, so .cho sources come back as .cho. A name.cho.json,
+			// extracted beside a name.bin, already ends in .cho and comes back as name.cho.
+			bool cho = Path.GetExtension(fileName).Equals(".cho", StringComparison.InvariantCultureIgnoreCase);
+			string outputPath = Path.Combine(outputDirectory, cho ? fileName : fileName + ".bin");
 			await InsertInternal(inputFile, outputPath, encrypt);
 		}
 	}

@@ -38,7 +38,7 @@ namespace PWAAT_scenario_extractor {
             {
                 case "-e":
                 case "--extract":
-                    if (args.Length < 3)
+                    if (args.Length < 4)
                     {
                         ArgumentHelper();
                         return;
@@ -56,7 +56,7 @@ namespace PWAAT_scenario_extractor {
                     break;
                 case "-d":
                 case "--decrypt":
-                    if (args.Length < 3)
+                    if (args.Length < 4)
                     {
                         ArgumentHelper();
                         return;
@@ -73,7 +73,7 @@ namespace PWAAT_scenario_extractor {
                     break;
                 case "-i":
                 case "--insert":
-                    if (args.Length < 3)
+                    if (args.Length < 4)
                     {
                         ArgumentHelper();
                         return;
@@ -91,7 +91,7 @@ namespace PWAAT_scenario_extractor {
                     break;
                 case "-ine":
                 case "--insert-no-encryption":
-                    if (args.Length < 3)
+                    if (args.Length < 4)
                     {
                         ArgumentHelper();
                         return;
@@ -107,7 +107,7 @@ namespace PWAAT_scenario_extractor {
                     break;
                 case "-s":
                 case "--simplify":
-                    if (args.Length < 3)
+                    if (args.Length < 4)
                     {
                         ArgumentHelper();
                         return;
@@ -127,7 +127,7 @@ namespace PWAAT_scenario_extractor {
                     break;
                 case "-ds":
                 case "--desimplify":
-                    if (args.Length < 4)
+                    if (args.Length < 5)
                     {
                         ArgumentHelper();
                         return;

@@ -34,11 +34,17 @@ public class BinToolTests : TestFiles
 		File.WriteAllBytes(PathOf("in", "a.bin"), Cryptography.Encrypt(Plain));
 		File.WriteAllBytes(PathOf("in", "b.cho"), Cryptography.Encrypt(Plain));
 		File.WriteAllBytes(PathOf("in", "c.mdt"), Cryptography.Encrypt(Plain));
+		File.WriteAllBytes(PathOf("in", "d.bin"), Cryptography.Encrypt(Table((1, "Ｄ"))));
+		File.WriteAllBytes(PathOf("in", "d.cho"), Cryptography.Encrypt(Plain));
 
 		Run(BinTool, "-b", "-e", input, PathOf("out"));
+		Run(BinTool, "-b", "-i", PathOf("out"), PathOf("back"));
 
-		Assert.Equal(["a.json", "b.json"], Directory.GetFiles(PathOf("out")).Select(Path.GetFileName).Order());
+		Assert.Equal(["a.json", "b.json", "d.cho.json", "d.json"], Directory.GetFiles(PathOf("out")).Select(Path.GetFileName).Order());
 		Assert.Equal("b.cho", ReadJson(PathOf("out", "b.json")).FileName);
+		Assert.Equal(["a.bin", "b.cho", "d.bin", "d.cho"], Directory.GetFiles(PathOf("back")).Select(Path.GetFileName).Order());
+		Assert.Equal(Table((1, "Ｄ")), Cryptography.Decrypt(File.ReadAllBytes(PathOf("back", "d.bin"))));
+		Assert.Equal(Plain, Cryptography.Decrypt(File.ReadAllBytes(PathOf("back", "d.cho"))));
 	}
 
 	[Fact]

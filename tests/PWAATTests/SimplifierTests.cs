@@ -74,12 +74,17 @@ public class SimplifierTests : TestFiles
 	{
 		string original = Folder("original");
 		File.WriteAllLines(PathOf("original", "a.txt"), Extracted);
+		File.WriteAllLines(PathOf("original", "b.txt"), Extracted);
+		File.WriteAllLines(PathOf("original", "c.txt"), Extracted);
 		Run(ScenarioTool, "-b", "-s", original, PathOf("simple"));
 		File.WriteAllLines(PathOf("simple", "a.txt"), Lines("simple", "a.txt").Select(l => l.Replace("Hm.", "Well.")));
+		File.Delete(PathOf("simple", "b.meta"));
 
-		Run(ScenarioTool, "-b", "-ds", original, PathOf("simple"), Folder("result"));
+		string output = Run(ScenarioTool, "-b", "-ds", original, PathOf("simple"), Folder("result"));
 
 		Assert.Equal("Text(\"Well.\");", Lines("result", "a.txt")[10]);
+		Assert.Contains("Metadata file for b.txt not found. Skipping.", output);
+		Assert.Equal(["a.txt", "c.txt"], Directory.GetFiles(PathOf("result")).Select(Path.GetFileName).Order());
 	}
 
 	[Fact]

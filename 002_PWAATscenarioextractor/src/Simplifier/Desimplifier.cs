@@ -20,7 +20,7 @@ namespace PWAAT_scenario_extractor.Simplifier
             
             // Only .txt files are listed, so the .meta files beside them are not taken as inputs.
             // Each file is paired with the original of the same name and processed one after
-            // another.
+            // another; one without its original or its .meta is skipped.
             string[] inputFiles = Directory.GetFiles(inputDirectory, "*.txt");
 
             foreach (var inputFile in inputFiles)
@@ -31,6 +31,12 @@ namespace PWAAT_scenario_extractor.Simplifier
                 if(!File.Exists(originalFile))
                 {
                     Console.WriteLine($"Original file for {fileName} not found. Skipping.");
+                    continue;
+                }
+
+                if(!File.Exists(Path.ChangeExtension(inputFile, ".meta")))
+                {
+                    Console.WriteLine($"Metadata file for {fileName} not found. Skipping.");
                     continue;
                 }
 
