@@ -870,37 +870,33 @@ namespace PWAAT_scenario_extractor
         {
             // The matches are copied into a list first. The loop below then works on a fixed set
             // while it writes Text values back through the dictionary.
-            var tempMarkLabel = dictBlockMessage.Where(w => w.Value.Code == 0x35).ToList();
-            foreach (KeyValuePair<long, MessageDetail> kvp in tempMarkLabel)
+            var code35Messages = dictBlockMessage.Where(w => w.Value.Code == 0x35).ToList();
+            foreach (KeyValuePair<long, MessageDetail> kvp in code35Messages)
             {
-                int offsetHeader;
-                if (kvp.Value.Params.LastOrDefault() == 136)
-                    kvp.Value.Params.FirstOrDefault();
-
                 // With empty Params this is 0, which would point at message key 0.
-                long ffff = kvp.Value.Params.LastOrDefault();
-                // Only bit 0x80 is kept, so p_first is either 0 or 128. First() throws on an empty
+                long targetKey = kvp.Value.Params.LastOrDefault();
+                // Only bit 0x80 is kept, so labelBit is either 0 or 128. First() throws on an empty
                 // Params array, unlike the LastOrDefault calls around it.
-                int p_first = kvp.Value.Params.First() & 0x80;
+                int labelBit = kvp.Value.Params.First() & 0x80;
                 // Bit 0x80 clear means the last parameter names a message in this same dictionary.
-                if (dictBlockMessage.ContainsKey(ffff) && p_first == 0)
+                if (dictBlockMessage.ContainsKey(targetKey) && labelBit == 0)
                 {
                     // The marker goes on the target message, not on the 0x35 message itself. It
                     // records the first two parameters. This needs at least two parameters, which
                     // matches ParamCount 2 for 0x35.
-                    MessageDetail d = dictBlockMessage[ffff];
+                    MessageDetail d = dictBlockMessage[targetKey];
                     // CRLF comes before the marker, so a null or empty text produces a line that
                     // starts with a line break.
                     string newMesg = $"{d.Text}\r\n" + $"MarkPos35({kvp.Value.Params[0]}, {kvp.Value.Params[1]});";
-                    dictBlockMessage[ffff].Text = newMesg;
+                    dictBlockMessage[targetKey].Text = newMesg;
                 }
-                else if(!dictBlockMessage.ContainsKey(ffff) && p_first == 0)
+                else if(!dictBlockMessage.ContainsKey(targetKey) && labelBit == 0)
                     throw new Exception("Cannot find idx message!");
                 else
                 {
                     // Converts the label index into a header offset using index * 4 + 4. Index 10
                     // gives 44. This is the same mapping as (n + 1) * 4 in Code36_78_Dump.
-                    offsetHeader = (kvp.Value.Params.LastOrDefault() * 4) + 4;
+                    int offsetHeader = (kvp.Value.Params.LastOrDefault() * 4) + 4;
                     // Searches labels from every block, not only the current one. The first match
                     // wins if offsets repeat.
                     var label35 = labelOffsets.FirstOrDefault(q => q.OffsetHeader == offsetHeader);
@@ -921,7 +917,7 @@ namespace PWAAT_scenario_extractor
         public static void Code36_78_Dump(ref Dictionary<long, MessageDetail> dictBlockMessage, List<LabelOffset> labelOffsets, int currentBlock)
         {
             // Process labels
-            var tempMarkLabel = dictBlockMessage.Where(w => w.Value.Code == 0x36 ||
+            var jumpMessages = dictBlockMessage.Where(w => w.Value.Code == 0x36 ||
                                                     w.Value.Code == 0x78).ToList();
             // Only labels whose BlockMessageId equals currentBlock are applied. Labels from other
             // blocks are written when their own block is processed.
@@ -950,7 +946,7 @@ namespace PWAAT_scenario_extractor
 
             // The set of 0x36 and 0x78 messages was collected before the first pass. The first
             // pass only changes Text, so the Code filter still matches the same entries.
-            foreach (KeyValuePair<long, MessageDetail> kvp in tempMarkLabel)
+            foreach (KeyValuePair<long, MessageDetail> kvp in jumpMessages)
             {
                 // The first parameter is cast to ushort before adding 1, so negative values wrap.
                 // A value of 10 gives 44, and -1 gives (65535 + 1) * 4 = 262144. An empty Params
