@@ -27,11 +27,10 @@ public static class Cryptography
 		// The IV must be read after the key from the same derive-bytes instance; swapping these
 		// two calls changes both values and breaks round-tripping.
 		aes.IV = key.GetBytes(aes.BlockSize / 8);
-		using ICryptoTransform? decryptor = aes.CreateDecryptor();
+		using ICryptoTransform decryptor = aes.CreateDecryptor();
 		// Throws if the input length or padding is not valid for this key, so a corrupt or
 		// unencrypted file aborts the whole run.
-		byte[] decrypted = decryptor.TransformFinalBlock(data, 0, data.Length);
-		return decrypted;
+		return decryptor.TransformFinalBlock(data, 0, data.Length);
 	}
 
 	public static byte[] Encrypt(byte[] data)
@@ -46,8 +45,7 @@ public static class Cryptography
 
 		aes.Key = key.GetBytes(aes.KeySize / 8);
 		aes.IV = key.GetBytes(aes.BlockSize / 8);
-		using ICryptoTransform? encryptor = aes.CreateEncryptor();
-		byte[] encrypted = encryptor.TransformFinalBlock(data, 0, data.Length);
-		return encrypted;
+		using ICryptoTransform encryptor = aes.CreateEncryptor();
+		return encryptor.TransformFinalBlock(data, 0, data.Length);
 	}
 }
